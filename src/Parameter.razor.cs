@@ -187,6 +187,14 @@ namespace com.evrivo.lib.parametrages.Front.Components
         }
 
         /// <summary>
+        /// Une colonne est affichée sauf, dans un tableau enfant, celle qui pointe sur le parent
+        /// </summary>
+        private bool IsDisplayedColumn(ParameterHeaderData.ParameterHeaderColumn column)
+        {
+            return column.PropertyName != ChildPropertyName;
+        }
+
+        /// <summary>
         /// En-tête de la colonne des actions (ajout)
         /// </summary>
         private void RenderActionsHeader(RenderTreeBuilder builder)

@@ -1,0 +1,95 @@
+using Bunit;
+using com.evrivo.lib.parametrages.Back;
+using com.evrivo.lib.parametrages.Back.Enum;
+using com.evrivo.lib.parametrages.Commons.Interfaces;
+using com.evrivo.lib.parametrages.Front.Services;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.TestHost;
+using Microsoft.Extensions.DependencyInjection;
+using Radzen;
+using Radzen.Blazor;
+
+namespace Parametrages.Tests;
+
+[ParameterEntity(Addable = true, Deletable = true)]
+public class Category : IParametrable
+{
+    public string Id { get; set; }
+
+    [ParameterColumn("Nom", EParameterType.Text)]
+    public string Name { get; set; }
+}
+
+[ParameterEntity(Addable = true, Deletable = true)]
+public class Item : IParametrable
+{
+    public string Id { get; set; }
+
+    [ParameterColumn("Nom", EParameterType.Text)]
+    public string Name { get; set; }
+
+    [ParameterColumn("Catégorie", EParameterType.Entity, Target = typeof(Category))]
+    public string CategoryId { get; set; }
+
+    [ParameterColumn("Couleur", EParameterType.Color)]
+    public string Color { get; set; }
+
+    [ParameterColumn("Date", EParameterType.Date)]
+    public DateTime? Date { get; set; }
+
+    [ParameterColumn("Actif", EParameterType.CheckBox)]
+    public bool Active { get; set; }
+
+    [ParameterColumn("Document", EParameterType.Doc, DocTypes = ".txt")]
+    public string Document { get; set; }
+}
+
+/// <summary>
+/// Not the child of anything, and read-only
+/// </summary>
+public class Orphan : IParametrable
+{
+    public string Id { get; set; }
+
+    [ParameterColumn("Nom", EParameterType.Text)]
+    public string Name { get; set; }
+}
+
+/// <summary>
+/// bUnit context wired as a host app wires the library: Radzen, the two services, and the
+/// back-end stand-in on a TestServer.
+/// </summary>
+public class ParameterTestContext : BunitContext
+{
+    public WebApplication Server { get; }
+
+    public ParameterFrontService Front { get; }
+
+    public IRenderedComponent<RadzenDialog> Dialogs { get; }
+
+    public string DocumentFolder { get; } = Path.Combine(Path.GetTempPath(), "parametrages-tests", Guid.NewGuid().ToString("N"));
+
+    public ParameterTestContext()
+    {
+        var builder = WebApplication.CreateBuilder();
+        builder.WebHost.UseTestServer();
+        Server = builder.Build();
+        Server.MapParameterBackend(DocumentFolder, typeof(Category), typeof(Item), typeof(Orphan));
+        Server.StartAsync().GetAwaiter().GetResult();
+
+        Front = new ParameterFrontService(Server.GetTestClient());
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        Services.AddRadzenComponents();
+        Services.AddSingleton(Front);
+        Services.AddScoped<ParameterDialogService>();
+        Dialogs = Render<RadzenDialog>();
+    }
+
+    public T Seed<T>(T entity) => Front.Save(entity).GetAwaiter().GetResult();
+
+    protected override void Dispose(bool disposing)
+    {
+        Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+        base.Dispose(disposing);
+    }
+}
