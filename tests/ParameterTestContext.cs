@@ -4,6 +4,8 @@ using com.evrivo.lib.parametrages.Back.Enum;
 using com.evrivo.lib.parametrages.Commons.Interfaces;
 using com.evrivo.lib.parametrages.Front.Services;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using Radzen;
@@ -78,6 +80,7 @@ public class ParameterTestContext : BunitContext
         Server.StartAsync().GetAwaiter().GetResult();
 
         Front = new ParameterFrontService(Server.GetTestClient());
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddRadzenComponents();
         Services.AddSingleton(Front);
@@ -86,6 +89,31 @@ public class ParameterTestContext : BunitContext
     }
 
     public T Seed<T>(T entity) => Front.Save(entity).GetAwaiter().GetResult();
+
+    /// <summary>
+    /// Clicks the first element that matches and holds the text, once it shows; found and clicked in
+    /// one dispatch, so that a render of the grid's reload in between can't leave a stale handler.
+    /// </summary>
+    public static void Click<TComponent>(IRenderedComponent<TComponent> cut, string selector, string text = "")
+        where TComponent : IComponent
+    {
+        cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(selector), e => e.TextContent.Contains(text)));
+        cut.InvokeAsync(() => cut.FindAll(selector).First(e => e.TextContent.Contains(text)).Click()).Wait();
+    }
+
+    /// <summary>
+    /// Types into the first text editor of the open dialog
+    /// </summary>
+    public void TypeInDialog(string text)
+    {
+        Dialogs.WaitForElement("input.input");
+        Dialogs.InvokeAsync(() =>
+        {
+            var input = Dialogs.Find("input.input");
+            input.Input(text);
+            input.KeyUp(new KeyboardEventArgs());
+        }).Wait();
+    }
 
     protected override void Dispose(bool disposing)
     {

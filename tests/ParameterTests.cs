@@ -13,30 +13,15 @@ public class ParameterTests : ParameterTestContext
     private IRenderedComponent<Parameter<T>> RenderGrid<T>(Action<ComponentParameterCollectionBuilder<Parameter<T>>> parameters = null)
         where T : class, com.evrivo.lib.parametrages.Commons.Interfaces.IParametrable, new()
     {
-        var cut = Render<Parameter<T>>(p =>
+        return Render<Parameter<T>>(p =>
         {
             p.Add(x => x.EntityName, "test");
             parameters?.Invoke(p);
         });
-        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".rz-datatable-loading-content, .rz-progressbar")));
-        return cut;
     }
 
     private static List<string> Names<T>(IRenderedComponent<Parameter<T>> cut) where T : class, com.evrivo.lib.parametrages.Commons.Interfaces.IParametrable, new()
         => cut.FindAll("tbody tr td:first-child").Select(td => td.TextContent.Trim()).ToList();
-
-    private void ClickDialogButton(string text)
-    {
-        Dialogs.WaitForAssertion(() => Assert.Contains(Dialogs.FindAll("button"), b => b.TextContent.Contains(text)));
-        Dialogs.FindAll("button").First(b => b.TextContent.Contains(text)).Click();
-    }
-
-    private void TypeName(string name)
-    {
-        var input = Dialogs.Find("input.input");
-        input.Input(name);
-        input.KeyUp(new Microsoft.AspNetCore.Components.Web.KeyboardEventArgs());
-    }
 
     [Fact]
     public void Lists_the_records_with_one_column_per_header_column()
@@ -87,9 +72,9 @@ public class ParameterTests : ParameterTestContext
         var changed = 0;
         var cut = RenderGrid<Category>(p => p.Add(x => x.Change, () => changed++));
 
-        cut.Find("i[title=Ajouter]").Click();
-        TypeName("Fruits");
-        ClickDialogButton("Enregistrer");
+        Click(cut, "i[title=Ajouter]");
+        TypeInDialog("Fruits");
+        Click(Dialogs, "button", "Enregistrer");
 
         cut.WaitForAssertion(() => Assert.Equal(1, changed));
         Assert.Equal(new[] { "Fruits" }, Names(cut));
@@ -102,9 +87,9 @@ public class ParameterTests : ParameterTestContext
         var parent = Seed(new Category { Name = "Fruits" });
         var cut = RenderGrid<Item>(p => p.Add(x => x.Parent, parent).Add(x => x.ChildPropertyName, nameof(Item.CategoryId)));
 
-        cut.Find("i[title=Ajouter]").Click();
-        TypeName("Pomme");
-        ClickDialogButton("Enregistrer");
+        Click(cut, "i[title=Ajouter]");
+        TypeInDialog("Pomme");
+        Click(Dialogs, "button", "Enregistrer");
 
         cut.WaitForAssertion(() => Assert.Equal(new[] { "Pomme" }, Names(cut)));
         Assert.Equal(parent.Id, Front.GetParameterEntitiesData<Item>().Result.Datas.Single().Data.CategoryId);
@@ -117,14 +102,14 @@ public class ParameterTests : ParameterTestContext
         var cut = RenderGrid<Category>();
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tbody tr")));
 
-        cut.Find("i[title=Modifier]").Click();
-        TypeName("Légumes");
-        ClickDialogButton("Annuler");
+        Click(cut, "i[title=Modifier]");
+        TypeInDialog("Légumes");
+        Click(Dialogs, "button", "Annuler");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "Fruits" }, Names(cut)));
 
-        cut.Find("i[title=Modifier]").Click();
-        TypeName("Agrumes");
-        ClickDialogButton("Enregistrer");
+        Click(cut, "i[title=Modifier]");
+        TypeInDialog("Agrumes");
+        Click(Dialogs, "button", "Enregistrer");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "Agrumes" }, Names(cut)));
         Assert.Equal("Agrumes", Front.GetParameterEntitiesData<Category>().Result.Datas.Single().Data.Name);
     }
@@ -136,13 +121,13 @@ public class ParameterTests : ParameterTestContext
         var cut = RenderGrid<Category>();
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tbody tr")));
 
-        cut.Find("i[title=Supprimer]").Click();
+        Click(cut, "i[title=Supprimer]");
         Dialogs.WaitForAssertion(() => Assert.Contains("Attention !", Dialogs.Markup));
-        ClickDialogButton("Non");
+        Click(Dialogs, "button", "Non");
         Assert.Single(Front.GetParameterEntitiesData<Category>().Result.Datas);
 
-        cut.Find("i[title=Supprimer]").Click();
-        ClickDialogButton("Oui");
+        Click(cut, "i[title=Supprimer]");
+        Click(Dialogs, "button", "Oui");
         cut.WaitForAssertion(() => Assert.Contains("Aucun élément", cut.Markup));
         Assert.Empty(Front.GetParameterEntitiesData<Category>().Result.Datas);
     }
@@ -161,8 +146,8 @@ public class ParameterTests : ParameterTestContext
         cut.InvokeAsync(() => cut.Instance.Reload()).Wait();
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("i[title=Supprimer]")));
         Seed(new Item { Name = "Carotte", CategoryId = other.Id });
-        cut.Find("i[title=Supprimer]").Click();
-        ClickDialogButton("Oui");
+        Click(cut, "i[title=Supprimer]");
+        Click(Dialogs, "button", "Oui");
 
         Dialogs.WaitForAssertion(() => Assert.Contains("L'élément Légumes est utilisé par un autre élément", Dialogs.Markup));
         Assert.Equal(2, Front.GetParameterEntitiesData<Category>().Result.Datas.Count());
@@ -180,7 +165,7 @@ public class ParameterTests : ParameterTestContext
             .Add(x => x.OnRowSelected, () => raised.SetResult(selected?.Name)));
         cut.WaitForAssertion(() => Assert.Single(cut.FindAll("tbody tr")));
 
-        cut.Find("tbody tr").Click();
+        Click(cut, "tbody tr");
 
         Assert.Equal("Fruits", await raised.Task.WaitAsync(TimeSpan.FromSeconds(5)));
     }
@@ -195,9 +180,9 @@ public class ParameterTests : ParameterTestContext
         var cut = RenderGrid<Category>();
         cut.WaitForAssertion(() => Assert.Equal(3, cut.FindAll("tbody tr").Count));
 
-        cut.Find("th div").Click();
+        Click(cut, "th div");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "Abricot", "Mangue", "Poire" }, Names(cut)));
-        cut.Find("th div").Click();
+        Click(cut, "th div");
         cut.WaitForAssertion(() => Assert.Equal(new[] { "Poire", "Mangue", "Abricot" }, Names(cut)));
     }
 
