@@ -508,6 +508,9 @@ namespace com.evrivo.lib.parametrages.Front.Components
                     }
                 }
 
+                // The grid pages through LoadData, so it is handed only the requested page.
+                _entityList = _entityList.Skip(args.Skip ?? 0).Take(args.Top ?? int.MaxValue).ToList();
+
                 // The count is taken after both filters, so it reflects the rows left for the grid
                 // and not the full record set.
                 _count = _data.Datas.Count();

@@ -37,6 +37,21 @@ public class ParameterTests : ParameterTestContext
     }
 
     [Fact]
+    public void Pages_hold_ten_rows_each()
+    {
+        for (var i = 1; i <= 12; i++)
+        {
+            Seed(new Category { Name = $"C{i:00}" });
+        }
+
+        var cut = RenderGrid<Category>();
+        cut.WaitForAssertion(() => Assert.Equal(10, cut.FindAll("tbody tr").Count));
+
+        Click(cut, ".rz-pager-next");
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "C11", "C12" }, Names(cut)));
+    }
+
+    [Fact]
     public void An_empty_list_says_no_record_is_available()
     {
         var cut = RenderGrid<Item>();
