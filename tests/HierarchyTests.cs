@@ -5,9 +5,6 @@ namespace Parametrages.Tests;
 
 public class HierarchyTests : ParameterTestContext
 {
-    private static List<string> Names(IRenderedComponent<Parameter<Item>> grid)
-        => grid.FindAll("tbody tr td:first-child").Select(td => td.TextContent.Trim()).ToList();
-
     [Fact]
     public void Selecting_a_parent_shows_its_children_and_a_parent_change_reloads_them_before_Change()
     {

@@ -102,6 +102,12 @@ public class ParameterTestContext : BunitContext
     }
 
     /// <summary>
+    /// The first cell of each row: the name
+    /// </summary>
+    public static List<string> Names<TComponent>(IRenderedComponent<TComponent> grid) where TComponent : IComponent
+        => grid.FindAll("tbody tr td:first-child").Select(td => td.TextContent.Trim()).ToList();
+
+    /// <summary>
     /// Types into the first text editor of the open dialog
     /// </summary>
     public void TypeInDialog(string text)

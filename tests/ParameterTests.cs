@@ -1,6 +1,7 @@
 using AngleSharp.Dom;
 using Bunit;
 using com.evrivo.lib.parametrages.Commons.Exceptions;
+using com.evrivo.lib.parametrages.Commons.Interfaces;
 using com.evrivo.lib.parametrages.Front.Components;
 
 namespace Parametrages.Tests;
@@ -11,7 +12,7 @@ namespace Parametrages.Tests;
 public class ParameterTests : ParameterTestContext
 {
     private IRenderedComponent<Parameter<T>> RenderGrid<T>(Action<ComponentParameterCollectionBuilder<Parameter<T>>> parameters = null)
-        where T : class, com.evrivo.lib.parametrages.Commons.Interfaces.IParametrable, new()
+        where T : class, IParametrable, new()
     {
         return Render<Parameter<T>>(p =>
         {
@@ -19,9 +20,6 @@ public class ParameterTests : ParameterTestContext
             parameters?.Invoke(p);
         });
     }
-
-    private static List<string> Names<T>(IRenderedComponent<Parameter<T>> cut) where T : class, com.evrivo.lib.parametrages.Commons.Interfaces.IParametrable, new()
-        => cut.FindAll("tbody tr td:first-child").Select(td => td.TextContent.Trim()).ToList();
 
     [Fact]
     public void Lists_the_records_with_one_column_per_header_column()
