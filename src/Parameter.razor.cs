@@ -521,6 +521,8 @@ namespace com.evrivo.lib.parametrages.Front.Components
             }
             catch (ParametrableFrontException parameterEx)
             {
+                _isLoading = false;
+                StateHasChanged();
                 await ParameterDialogService.ErrorDialog(parameterEx);
             }
         }

@@ -10,6 +10,7 @@ using Microsoft.AspNetCore.TestHost;
 using Microsoft.Extensions.DependencyInjection;
 using Radzen;
 using Radzen.Blazor;
+using System.Net;
 
 namespace Parametrages.Tests;
 
@@ -58,6 +59,17 @@ public class Orphan : IParametrable
 }
 
 /// <summary>
+/// Passes requests on to the back-end, or answers 500 once Fail is set
+/// </summary>
+public class FailingHandler(HttpMessageHandler inner) : DelegatingHandler(inner)
+{
+    public bool Fail { get; set; }
+
+    protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        => Fail ? Task.FromResult(new HttpResponseMessage(HttpStatusCode.InternalServerError)) : base.SendAsync(request, cancellationToken);
+}
+
+/// <summary>
 /// bUnit context wired as a host app wires the library: Radzen, the two services, and the
 /// back-end stand-in on a TestServer.
 /// </summary>
@@ -66,6 +78,8 @@ public class ParameterTestContext : BunitContext
     public WebApplication Server { get; }
 
     public ParameterFrontService Front { get; }
+
+    public FailingHandler Handler { get; }
 
     public IRenderedComponent<RadzenDialog> Dialogs { get; }
 
@@ -79,7 +93,8 @@ public class ParameterTestContext : BunitContext
         Server.MapParameterBackend(DocumentFolder, typeof(Category), typeof(Item), typeof(Orphan));
         Server.StartAsync().GetAwaiter().GetResult();
 
-        Front = new ParameterFrontService(Server.GetTestClient());
+        Handler = new FailingHandler(Server.GetTestServer().CreateHandler());
+        Front = new ParameterFrontService(new HttpClient(Handler) { BaseAddress = Server.GetTestClient().BaseAddress });
         DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddRadzenComponents();

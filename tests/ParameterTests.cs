@@ -230,6 +230,20 @@ public class ParameterTests : ParameterTestContext
     }
 
     [Fact]
+    public void A_failed_load_shows_the_error_and_leaves_the_loading_state()
+    {
+        Seed(new Category { Name = "Fruits" });
+        var cut = RenderGrid<Category>();
+        cut.WaitForAssertion(() => Assert.Equal(new[] { "Fruits" }, Names(cut)));
+
+        Handler.Fail = true;
+        Click(cut, ".rz-column-title-content", "Nom");
+
+        Dialogs.WaitForAssertion(() => Assert.Contains("Internal Server Error", Dialogs.Markup));
+        cut.WaitForAssertion(() => Assert.Empty(cut.FindAll(".rz-datatable-loading")));
+    }
+
+    [Fact]
     public void A_back_end_error_becomes_a_front_exception_with_the_server_message()
     {
         var e = Assert.Throws<ParametrableFrontException>(() => Front.Delete<Category>("inconnu").GetAwaiter().GetResult());
