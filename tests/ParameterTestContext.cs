@@ -93,8 +93,9 @@ public class ParameterTestContext : BunitContext
         Server.MapParameterBackend(DocumentFolder, typeof(Category), typeof(Item), typeof(Orphan));
         Server.StartAsync().GetAwaiter().GetResult();
 
-        Handler = new FailingHandler(Server.GetTestServer().CreateHandler());
-        Front = new ParameterFrontService(new HttpClient(Handler) { BaseAddress = Server.GetTestClient().BaseAddress });
+        var testServer = Server.GetTestServer();
+        Handler = new FailingHandler(testServer.CreateHandler());
+        Front = new ParameterFrontService(new HttpClient(Handler) { BaseAddress = testServer.BaseAddress });
         DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddRadzenComponents();
