@@ -47,7 +47,7 @@ public class ParameterInputDate<T> : ComponentBase where T : class, IParametrabl
         // Day/month/year display; typed input is read in this same order.
         builder.AddAttribute(5, "DateFormat", "dd/MM/yyyy");
         builder.AddAttribute(6, "Change", EventCallback.Factory.Create<DateTime?>(this, UpdateValue));
-        builder.AddAttribute(7, "Value", (object?)_data);
+        builder.AddAttribute(7, "Value", _data);
         builder.AddAttribute(8, "ValueChanged", EventCallback.Factory.Create<DateTime?>(this, value => _data = value));
         builder.AddAttribute(9, "ValueExpression", (Expression<Func<DateTime?>>)(() => _data));
         builder.CloseComponent();
