@@ -632,9 +632,6 @@ namespace com.evrivo.lib.parametrages.Front.Components
         /// </summary>
         public void FilterByParent()
         {
-            Type type = typeof(TEntity);
-            PropertyInfo propParent = type.GetProperty(ChildPropertyName);
-
             // With a child property name set but no Parent, the list is emptied on purpose, so a
             // child table shows nothing until a parent is chosen. Rows match when the property,
             // read as a string, equals the parent's Id.
