@@ -6,7 +6,7 @@ using com.evrivo.lib.parametrages.Commons.Exceptions;
 using com.evrivo.lib.parametrages.Commons.Interfaces;
 using com.evrivo.lib.parametrages.Commons.ViewDatas;
 using com.evrivo.lib.parametrages.Front.Services;
-using EntityType = System.Collections.Generic.Dictionary<string,string>;
+using SelectValues = System.Collections.Generic.Dictionary<string,string>;
 
 namespace com.evrivo.lib.parametrages.Front.Components.Inputs;
 
@@ -43,7 +43,7 @@ public class ParameterInputEntity<T> : ComponentBase where T : class, IParametra
     #region Données
 
     private string _data { get; set; } = "";
-    private EntityType _selectDatas { get; set; } = new EntityType();
+    private SelectValues _selectDatas { get; set; } = new SelectValues();
 
     #endregion
 
